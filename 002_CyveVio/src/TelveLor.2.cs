@@ -1,9 +1,4 @@
-using CyveVio.Запросы;
 using CyveVio.Запросы.Common;
-using CyveVio.Запросы.Себестоимость;
-using CyveVio.Запросы.ВедомостиПолуфабрикатов.Запрос;
-using CyveVio.Запросы.ВедомостьПолуфабрикатов.Запрос;
-using CyveVio.Запросы.ВедомостьПолуфабрикатов.Ответ;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -110,6 +110,12 @@ namespace CyveVio {
         public List<LicensingRestriction> Restrictions { get; set; }
     }
 
+    public class LicensingRestriction {
+    }
+
+    public class LicensingConnectionPeriod {
+    }
+
     public class LicensingConnectionList {
         [XmlElement("i")]
         public List<LicensingConnectionPeriod> Items { get; set; }

@@ -9,7 +9,8 @@ namespace Security.Tests
 {
     /// <summary>
     /// The stand-in servers, started once in the test run on a free loopback port with the sample
-    /// data plus a sales document whose sum is malformed (dated 2001, apart from the sample's).
+    /// data plus a sales document whose sum is malformed (dated 2001, apart from the sample's), and
+    /// one deactivated installation; the LicCryptolens settings point at them.
     /// </summary>
     public static class StandInServers
     {
@@ -25,10 +26,17 @@ namespace Security.Tests
                 new XElement("sum", "12,5x")));
             var path = Path.Combine(Path.GetTempPath(), "braratro-" + Guid.NewGuid().ToString("N") + ".xml");
             data.Save(path);
-            return Servers.Program.Start(FreePort(), path);
+            var started = Servers.Program.Start(FreePort(), path, new[] { DeactivatedInstallation });
+            Environment.SetEnvironmentVariable("LICCRYPTOLENS_STATS_URL", started.Prefix + "stats");
+            Environment.SetEnvironmentVariable("LICCRYPTOLENS_LICENCE_URL", started.Prefix + "licence");
+            return started;
         });
 
+        public const string DeactivatedInstallation = "deactivated-installation";
+
         public static string Url => host.Value.Prefix.TrimEnd('/');
+
+        public static Host Host => host.Value;
 
         public static int FreePort()
         {

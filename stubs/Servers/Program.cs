@@ -1,9 +1,12 @@
 // STAND-IN: the servers that cannot be had here, in one small program on 127.0.0.1 only.
-// It plays the braratro server (the XML API that CyveVio.TelveLor calls, under /resto/), and,
-// later, the statistics and licence servers. Not the real servers: a plain replacement that
-// answers from a data file and keeps what callers write in memory.
+// It plays the braratro server (the XML API that CyveVio.TelveLor calls, under /resto/), the
+// statistics server (/stats) and the licence server (/licence) that LicCryptolens calls. Not the
+// real servers: a plain replacement that answers from a data file and keeps what callers write in
+// memory.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -13,24 +16,27 @@ namespace Servers
     public static class Program
     {
         /// <summary>
-        /// Servers.exe &lt;port&gt; &lt;data.xml&gt;: serves until the process is stopped.
+        /// Servers.exe &lt;port&gt; &lt;data.xml&gt; [deactivated installation ...]: serves until the
+        /// process is stopped.
         /// </summary>
         public static int Main(string[] args)
         {
             if (args.Length < 2)
             {
-                Console.WriteLine("usage: Servers.exe <port> <data.xml>");
+                Console.WriteLine("usage: Servers.exe <port> <data.xml> [deactivated installation ...]");
                 return 1;
             }
-            var host = Start(int.Parse(args[0]), args[1]);
+            var host = Start(int.Parse(args[0]), args[1], args.Skip(2));
+            Console.WriteLine("Statistics requests are kept in " + host.Stats.LogPath);
             Console.WriteLine("Listening on " + host.Prefix);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }
 
-        public static Host Start(int port, string dataPath)
+        public static Host Start(int port, string dataPath, IEnumerable<string> deactivated)
         {
-            return new Host(port, new BraratroServer(dataPath));
+            return new Host(port, new BraratroServer(dataPath),
+                new StatsServer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stats-requests.log"), deactivated));
         }
     }
 
@@ -42,10 +48,12 @@ namespace Servers
         private readonly HttpListener listener = new HttpListener();
         public readonly string Prefix;
         public readonly BraratroServer Braratro;
+        public readonly StatsServer Stats;
 
-        public Host(int port, BraratroServer braratro)
+        public Host(int port, BraratroServer braratro, StatsServer stats)
         {
             Braratro = braratro;
+            Stats = stats;
             Prefix = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Prefix);
             listener.Start();
@@ -73,7 +81,12 @@ namespace Servers
             string answer;
             try
             {
-                answer = Braratro.Answer(request.HttpMethod, request.Url.AbsolutePath, request.QueryString["methodName"], request.Headers, body, out status);
+                if (request.Url.AbsolutePath == "/stats")
+                    answer = Stats.Answer(body);
+                else if (request.Url.AbsolutePath == "/licence")
+                    answer = LicenceServer.Answer(body);
+                else
+                    answer = Braratro.Answer(request.HttpMethod, request.Url.AbsolutePath, request.QueryString["methodName"], request.Headers, body, out status);
             }
             catch (Exception ex)
             {
@@ -82,7 +95,7 @@ namespace Servers
             }
             var bytes = Encoding.UTF8.GetBytes(answer);
             context.Response.StatusCode = status;
-            context.Response.ContentType = answer.StartsWith("<") ? "text/xml; charset=utf-8" : "text/plain; charset=utf-8";
+            context.Response.ContentType = answer.StartsWith("<") ? "text/xml; charset=utf-8" : answer.StartsWith("{") ? "application/json" : "text/plain; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

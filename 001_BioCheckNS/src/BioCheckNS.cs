@@ -22,7 +22,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors;
-using static BioCheckNS.Конфиг_Плагина_и_Название;
+using BioCheckNS.Конфиг_Плагина_и_Название;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace BioCheckNS {
@@ -567,7 +567,7 @@ namespace BioCheckNS {
             try {
                 try {
                     if (MainDataCL.TelveLor == null) {
-                        MainDataCL.TelveLor = new TelveLor(Plugin.Params.ServerURI, Plugin.Params.ServerLogin, Plugin.Params.ServerPass);
+                        MainDataCL.TelveLor = new TelveLor(Plugin.Params.ServerURI, Plugin.Params.ServerLogin, Plugin.Params.ServerPass, Plugin.Params.Hash);
                     }
                 }
                 catch (Exception e) {

@@ -4,6 +4,7 @@ using Resto.BackApi.Core.Plugin;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using MenuItem = Resto.BackApi.Core.MenuItem;
 
 namespace BioCheckNS
 {

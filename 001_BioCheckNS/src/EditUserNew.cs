@@ -128,9 +128,9 @@ namespace BioCheckNS
 
                 try
                 {
-                    // With no view manager, the form is running outside the front host and saves
-                    // to SQLite instead of going through the host.
-                    FingersCL.SaveFinger(user, viewManager == null ? SaveSelect.Sqllite : SaveSelect.Dll);
+                    // With no view manager, the form is running in the office, which keeps no
+                    // local files and saves to the server only; the front saves to both.
+                    FingersCL.SaveFinger(user, viewManager == null ? SaveSelect.braratro : SaveSelect.both);
                     Plugin.Log_Mess_Info("Отпечаток успешно сохранён, можно сканировать следующий", "The fingerprint has been successfully saved, you can scan the next one");
                 }
                 catch (Exception ex)
@@ -328,7 +328,7 @@ namespace BioCheckNS
                 // Fingerprints are removed from the device first, then from storage. If the
                 // storage delete throws, the device is already cleared.
                 MainDataCL.ZKteko.DelFinger(user.UserID);
-                // True selects local storage, matching the SQLite choice used when saving.
+                // True in the office, which keeps no local files, matching the save above.
                 FingersCL.DelFinger(user, viewManager == null);
                 Plugin.Log_Mess_Info("У сотрудника " + user.Username + " были удалены все отпечатки", "From an employee " + user.Username + " all fingerprints have been deleted");
                 SetDeleteAvailability(false);

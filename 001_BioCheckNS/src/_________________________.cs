@@ -4,7 +4,7 @@ using Newtonsoft.Json.Linq;
 using System.Security.Cryptography;
 using System.Net.Security;
 
-namespace BioCheckNS {
+namespace BioCheckNS.Конфиг_Плагина_и_Название {
     public static partial class Конфиг_Плагина_и_Название {
 
         #region Доработки для Overflow free СКУД

@@ -25,9 +25,15 @@ namespace Example
                     return 0;
                 case "telvelor":
                     return CallTelveLor(args);
+                case "front":
+                    return Hosts.Front(args);
+                case "office":
+                    return Hosts.Office();
                 default:
                     Console.WriteLine("usage: Example.exe log [text]");
                     Console.WriteLine("       Example.exe telvelor <server> <login> <password> <method> [arguments...]");
+                    Console.WriteLine("       Example.exe front <terminal.json>");
+                    Console.WriteLine("       Example.exe office");
                     return 1;
             }
         }

@@ -261,7 +261,8 @@ namespace DevExpress.XtraEditors
             Appearance = new AppearanceObject(a =>
             {
                 a.ApplyTo(this);
-                if (!a.BorderColor.IsEmpty) FlatAppearance.BorderColor = a.BorderColor;
+                // WinForms draws no border in a colour that is not opaque.
+                if (!a.BorderColor.IsEmpty && a.BorderColor.A == 255) FlatAppearance.BorderColor = a.BorderColor;
             });
             AppearanceHovered = new AppearanceObject(a => { if (!a.BackColor.IsEmpty) FlatAppearance.MouseOverBackColor = a.BackColor; });
             AppearancePressed = new AppearanceObject(a => { if (!a.BackColor.IsEmpty) FlatAppearance.MouseDownBackColor = a.BackColor; });

@@ -1,14 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Windows.Forms;
 using BioCheckNS;
 using BioCheckNS.Конфиг_Плагина_и_Название;
-using CyveVio;
-using DevExpress.XtraEditors;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using Newtonsoft.Json;
 using Xunit;
 

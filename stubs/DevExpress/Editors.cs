@@ -48,9 +48,11 @@ namespace DevExpress.Utils
         {
             int column = hAlignment == HorzAlignment.Center ? 1 : hAlignment == HorzAlignment.Far ? 2 : hAlignment == HorzAlignment.Near ? 0 : -1;
             int row = vAlignment == VertAlignment.Center ? 1 : vAlignment == VertAlignment.Bottom ? 2 : vAlignment == VertAlignment.Top ? 0 : -1;
-            int fallbackValue = (int)Math.Log((int)fallback, 2);
-            if (column < 0) column = fallbackValue % 4;
-            if (row < 0) row = fallbackValue / 4;
+            // ContentAlignment is one bit of row * 4 + column.
+            int bit = 0;
+            while (1 << bit != (int)fallback) bit++;
+            if (column < 0) column = bit % 4;
+            if (row < 0) row = bit / 4;
             return (ContentAlignment)(1 << (row * 4 + column));
         }
 

@@ -26,29 +26,16 @@ namespace BioCheckNS
         /// back to the Russian one), and logs it. In the office, where there is no front, it only
         /// logs.
         /// </summary>
-        public static void Log_Mess_Info(string rus, string eng = null)
+        public static void Log_Mess_Info(string rus, string eng = null) => Show(rus, eng, Log_Info, NotificationKind.Info);
+
+        public static void Log_Mess_Warn(string rus, string eng = null) => Show(rus, eng, Log_Warn, NotificationKind.Warning);
+
+        public static void Log_Mess_Error(string rus, string eng = null) => Show(rus, eng, Log_Error, NotificationKind.Error);
+
+        private static void Show(string rus, string eng, System.Action<string> log, NotificationKind kind)
         {
             string message = Transl.Get(rus, eng ?? rus);
-            Log_Info(message);
-            Show(message, NotificationKind.Info);
-        }
-
-        public static void Log_Mess_Warn(string rus, string eng = null)
-        {
-            string message = Transl.Get(rus, eng ?? rus);
-            Log_Warn(message);
-            Show(message, NotificationKind.Warning);
-        }
-
-        public static void Log_Mess_Error(string rus, string eng = null)
-        {
-            string message = Transl.Get(rus, eng ?? rus);
-            Log_Error(message);
-            Show(message, NotificationKind.Error);
-        }
-
-        private static void Show(string message, NotificationKind kind)
-        {
+            log(message);
             try
             {
                 PluginContext.Operations?.AddNotificationMessage(message, Source, kind);

@@ -69,9 +69,19 @@ namespace ZKtekoAPI
 
         private void Watch()
         {
-            while (running)
+            while (true)
             {
-                int ret = device.Capture(out byte[] template, out Bitmap image);
+                int ret;
+                byte[] template;
+                Bitmap image;
+                // Close waits for a capture in progress, not for the handlers, which may be
+                // waiting on the thread that closes the reader.
+                lock (device)
+                {
+                    if (!running)
+                        return;
+                    ret = device.Capture(out template, out image);
+                }
                 if (ret == ReturnCodes.NoTouch)
                 {
                     Thread.Sleep(100);
@@ -181,14 +191,15 @@ namespace ZKtekoAPI
         }
 
         /// <summary>
-        /// Stops watching and closes the reader.
+        /// Stops watching and closes the reader; a touch already taken still reaches the handlers.
         /// </summary>
         public void Close()
         {
-            running = false;
-            if (Thread.CurrentThread != watcher)
-                watcher.Join();
-            device.Dispose();
+            lock (device)
+            {
+                running = false;
+                device.Dispose();
+            }
         }
     }
 }

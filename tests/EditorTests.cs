@@ -88,12 +88,12 @@ namespace Security.Tests
                 host.Touches.Touch("anna right index");
                 host.Touches.Touch("anna right index");
                 host.Touches.Touch("anna right index");
-                FrontHost.Eventually(() => File.Exists(host.LocalFile(host.Anna)), "the local file");
+                // The limit shows once the print is saved to the file and the server.
+                var title = Ui.Field<LabelControl>(employee, "statusTitleLabel");
+                FrontHost.Eventually(() => Ui.On(employee, () => title.Text) == "LIMIT REACHED", "the limit");
                 var saved = host.ReadLocalPrints(host.Anna);
                 Assert.Equal("1", saved.FingerCount);
                 Assert.Equal(saved.FingerHash, ServerRecord(host.Anna.Id).FingerHash);
-                var title = Ui.Field<LabelControl>(employee, "statusTitleLabel");
-                FrontHost.Eventually(() => Ui.On(employee, () => title.Text) == "LIMIT REACHED", "the limit");
 
                 host.Touches.Touch("anna left index");
                 host.Touches.Touch("anna left index");
@@ -102,6 +102,7 @@ namespace Security.Tests
                 Assert.Single(host.ReadLocalPrints(host.Anna).FingerHash);
 
                 Ui.On(employee, employee.Close);
+                FrontHost.Eventually(() => editor.EditUser == null, "the employee's form closed");
                 Ui.On(editor, editor.Close);
                 Assert.True(press.Join(TimeSpan.FromSeconds(10)));
                 Assert.Equal("1", MainDataCL.MainData.Single(u => u.UserID == host.Anna.Id).FingerCount);
@@ -123,7 +124,7 @@ namespace Security.Tests
                 var employee = OpenEmployee(host, editor, host.Boris.Name);
 
                 Ui.Click(Ui.Field<SimpleButton>(employee, "DeleteButton"));
-                FrontHost.Eventually(() => employee.IsDisposed || !Ui.On(employee, () => employee.Visible), "the employee's form closed");
+                FrontHost.Eventually(() => editor.EditUser == null, "the employee's form closed");
                 Assert.False(File.Exists(host.LocalFile(host.Boris)));
                 var record = ServerRecord(host.Boris.Id);
                 Assert.Empty(record.FingerHash);
@@ -207,7 +208,8 @@ namespace Security.Tests
                 });
                 window.SetApartmentState(ApartmentState.STA);
                 window.Start();
-                FrontHost.Eventually(() => MainDataCL.MainData?.Any(u => u.UserID == olga.UserID) == true, "the server's employees");
+                // Asked on the window's thread, which loads the list.
+                FrontHost.Eventually(() => control != null && control.IsHandleCreated && Ui.On(control, () => MainDataCL.MainData?.Any(u => u.UserID == olga.UserID) == true), "the server's employees");
                 var listed = MainDataCL.MainData.Single(u => u.UserID == olga.UserID);
                 Assert.Equal(new[] { hash }, listed.FingerHash);
                 Assert.Equal("1", listed.FingerCount);
@@ -224,6 +226,7 @@ namespace Security.Tests
 
                 var employee = control.EditUser;
                 Ui.On(employee, employee.Close);
+                FrontHost.Eventually(() => control.EditUser == null, "the employee's form closed");
                 Ui.On(control, () => control.FindForm().Close());
                 Assert.True(window.Join(TimeSpan.FromSeconds(10)));
                 Assert.Null(MainDataCL.ZKteko);

@@ -48,8 +48,7 @@ namespace ZKtekoAPI
         private readonly Dictionary<int, Guid> owners = new Dictionary<int, Guid>();
         private readonly Dictionary<int, string> names = new Dictionary<int, string>();
         private readonly List<byte[]> registerTouches = new List<byte[]>();
-        private readonly Thread watcher;
-        private volatile bool running = true;
+        private bool running = true;
         private int nextId = 1;
         private bool registering;
         private string registerName;
@@ -61,8 +60,7 @@ namespace ZKtekoAPI
         public ZKteko()
         {
             device = FingerprintDevice.Open();
-            watcher = new Thread(Watch) { IsBackground = true, Name = "ZKteko" };
-            watcher.Start();
+            new Thread(Watch) { IsBackground = true, Name = "ZKteko" }.Start();
         }
 
         private string Text(string rus, string eng) => IsRus ? rus : eng;

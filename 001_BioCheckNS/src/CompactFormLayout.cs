@@ -43,9 +43,7 @@ namespace BioCheckNS
                 }
                 form.ResumeLayout(true);
             }
-            form.Location = new Point(
-                area.Left + (area.Width - form.Width) / 2,
-                area.Top + (area.Height - form.Height) / 2);
+            CentreIn(form, area);
         }
 
         /// <summary>
@@ -62,8 +60,12 @@ namespace BioCheckNS
         public static void PositionOnOwnerScreen(Form form, IWin32Window owner)
         {
             Screen screen = owner is Control control ? Screen.FromControl(control) : Screen.FromHandle(owner.Handle);
-            Rectangle area = screen.WorkingArea;
             form.StartPosition = FormStartPosition.Manual;
+            CentreIn(form, screen.WorkingArea);
+        }
+
+        private static void CentreIn(Form form, Rectangle area)
+        {
             form.Location = new Point(
                 area.Left + Math.Max(0, (area.Width - form.Width) / 2),
                 area.Top + Math.Max(0, (area.Height - form.Height) / 2));

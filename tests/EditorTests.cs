@@ -216,6 +216,8 @@ namespace Security.Tests
                 Assert.NotNull(MainDataCL.ZKteko);
 
                 Select(control, Ui.Field<GridControl>(control, "grid"), Ui.Field<GridView>(control, "view"), olga.Username);
+                // With no reader attached, the tab does not open the employee form.
+                Ui.On(control, () => { var reader = MainDataCL.ZKteko; MainDataCL.ZKteko = null; control.OpenSelected(); MainDataCL.ZKteko = reader; });
                 Ui.Click(Ui.Field<SimpleButton>(control, "editButton"));
                 FrontHost.Eventually(() => control.EditUser != null, "the employee's form");
                 host.Touches.Touch("olga second finger");

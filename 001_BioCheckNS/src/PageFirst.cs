@@ -81,13 +81,13 @@ namespace BioCheckNS
         public UserFingers SelectedUser => view.GetRow(view.FocusedRowHandle) as UserFingers;
 
         /// <summary>
-        /// Opens the selected employee's prints; the reader's scans go to that form while it is
-        /// open.
+        /// Opens the selected employee's prints, when a reader is attached; the reader's scans go
+        /// to that form while it is open.
         /// </summary>
         public void OpenSelected()
         {
             UserFingers user = SelectedUser;
-            if (user == null)
+            if (user == null || MainDataCL.ZKteko == null)
             {
                 return;
             }

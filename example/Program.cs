@@ -26,7 +26,9 @@ namespace Example
                 case "telvelor":
                     return CallTelveLor(args);
                 case "front":
-                    return Hosts.Front(args);
+                    // BioCheck's sync thread is a foreground thread: the host ends the process.
+                    Environment.Exit(Hosts.Front(args));
+                    return 0;
                 case "office":
                     return Hosts.Office();
                 default:
@@ -50,28 +52,28 @@ namespace Example
                 return 1;
             }
             var given = args.Skip(5).ToArray();
-            using (var api = new TelveLor(args[1], args[2], args[3]))
+            try
             {
-                var method = typeof(TelveLor).GetMethods().FirstOrDefault(m => m.Name == args[4]
-                    && m.GetParameters().Length >= given.Length
-                    && m.GetParameters().Skip(given.Length).All(p => p.IsOptional));
-                if (method == null)
+                using (var api = new TelveLor(args[1], args[2], args[3]))
                 {
-                    Console.WriteLine("TelveLor has no method " + args[4] + " taking " + given.Length + " arguments");
-                    return 1;
-                }
-                var parameters = method.GetParameters();
-                var values = parameters.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray();
-                try
-                {
+                    var method = typeof(TelveLor).GetMethods().FirstOrDefault(m => m.Name == args[4]
+                        && m.GetParameters().Length >= given.Length
+                        && m.GetParameters().Skip(given.Length).All(p => p.IsOptional));
+                    if (method == null)
+                    {
+                        Console.WriteLine("TelveLor has no method " + args[4] + " taking " + given.Length + " arguments");
+                        return 1;
+                    }
+                    var parameters = method.GetParameters();
+                    var values = parameters.Select((p, i) => i < given.Length ? Convert(given[i], p.ParameterType) : p.DefaultValue).ToArray();
                     var result = method.Invoke(api, values);
                     Console.WriteLine(method.ReturnType == typeof(void) ? "done" : JsonConvert.SerializeObject(result, Formatting.Indented));
                 }
-                catch (System.Reflection.TargetInvocationException ex)
-                {
-                    Console.WriteLine("error: " + ex.InnerException.Message);
-                    return 1;
-                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("error: " + ((ex as System.Reflection.TargetInvocationException)?.InnerException ?? ex).Message);
+                return 1;
             }
             return 0;
         }

@@ -1,3 +1,4 @@
+using CyveVio.Запросы;
 using CyveVio.Запросы.Common;
 using System;
 using System.Collections.Generic;

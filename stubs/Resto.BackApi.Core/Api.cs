@@ -9,10 +9,7 @@ namespace Resto.BackApi.Core
     {
         protected BaseMenuItem(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
     }
 
     public class MenuItem : BaseMenuItem
@@ -31,12 +28,10 @@ namespace Resto.BackApi.Core
         {
             Name = name;
             Items = items;
-            Id = id;
         }
 
         public string Name { get; }
         public IReadOnlyList<BaseMenuItem> Items { get; }
-        public string Id { get; }
     }
 
     /// <summary>
@@ -47,10 +42,7 @@ namespace Resto.BackApi.Core
     {
         protected PluginTabPageBase(string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
 
         public abstract UserControl CreateControl();
 

@@ -1,22 +1,20 @@
 // STAND-IN: the DevExpress WinForms controls that the BioCheck forms use, which no registry serves
 // here. Thin WinForms controls underneath: the appearance settings the forms make (back and fore
 // colours, fonts, alignment) show, and options that change nothing visible are plain properties.
-// An SvgImage is drawn as its blank canvas (the project's icons are blank placeholders).
+// The project's icons are absent, so an SvgImage is never set and never drawn.
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace DevExpress.Utils
 {
     public enum DefaultBoolean { Default, True, False }
-    public enum HorzAlignment { Default, Near, Center, Far }
-    public enum VertAlignment { Default, Top, Center, Bottom }
+    public enum HorzAlignment { Default, Near, Center }
+    public enum VertAlignment { Default, Top, Center }
     public enum WordWrap { Default, Wrap, NoWrap }
-    public enum Trimming { Default, None, Character, Word, EllipsisCharacter, EllipsisWord, EllipsisPath }
-    public enum SvgImageColorizationMode { Default, None, CommonPalette, Full }
+    public enum Trimming { Default, EllipsisCharacter }
+    public enum SvgImageColorizationMode { Full }
 
     public class AppearanceOptions
     {
@@ -46,8 +44,8 @@ namespace DevExpress.Utils
         /// </summary>
         public ContentAlignment Alignment(ContentAlignment fallback)
         {
-            int column = hAlignment == HorzAlignment.Center ? 1 : hAlignment == HorzAlignment.Far ? 2 : hAlignment == HorzAlignment.Near ? 0 : -1;
-            int row = vAlignment == VertAlignment.Center ? 1 : vAlignment == VertAlignment.Bottom ? 2 : vAlignment == VertAlignment.Top ? 0 : -1;
+            int column = hAlignment == HorzAlignment.Center ? 1 : hAlignment == HorzAlignment.Near ? 0 : -1;
+            int row = vAlignment == VertAlignment.Center ? 1 : vAlignment == VertAlignment.Top ? 0 : -1;
             // ContentAlignment is one bit of row * 4 + column.
             int bit = 0;
             while (1 << bit != (int)fallback) bit++;
@@ -60,8 +58,8 @@ namespace DevExpress.Utils
         {
             var format = new StringFormat
             {
-                Alignment = hAlignment == HorzAlignment.Center ? StringAlignment.Center : hAlignment == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Near,
-                LineAlignment = vAlignment == VertAlignment.Top ? StringAlignment.Near : vAlignment == VertAlignment.Bottom ? StringAlignment.Far : StringAlignment.Center,
+                Alignment = hAlignment == HorzAlignment.Center ? StringAlignment.Center : StringAlignment.Near,
+                LineAlignment = vAlignment == VertAlignment.Top ? StringAlignment.Near : StringAlignment.Center,
                 Trimming = StringTrimming.EllipsisCharacter
             };
             if (wordWrap != WordWrap.Wrap)
@@ -111,45 +109,29 @@ namespace DevExpress.Utils
 namespace DevExpress.Utils.Svg
 {
     /// <summary>
-    /// An SVG picture; drawn as its blank canvas of the SVG's size.
+    /// An SVG picture, as the resources name it.
     /// </summary>
     public class SvgImage
     {
-        public SvgImage(Stream stream)
-        {
-            var document = new XmlDocument { XmlResolver = null };
-            document.Load(stream);
-            Width = ParseLength(document.DocumentElement?.GetAttribute("width"));
-            Height = ParseLength(document.DocumentElement?.GetAttribute("height"));
-        }
-
-        public double Width { get; }
-        public double Height { get; }
-
-        private static double ParseLength(string text)
-            => double.TryParse((text ?? "").Replace("px", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double value) ? value : 32;
-
-        public Image Render(Size size)
-            => new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
     }
 }
 
 namespace DevExpress.LookAndFeel
 {
-    public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, WindowsXP, Skin }
+    public enum LookAndFeelStyle { Flat }
 
     public class UserLookAndFeel
     {
-        public LookAndFeelStyle Style { get; set; } = LookAndFeelStyle.Skin;
+        public LookAndFeelStyle Style { get; set; }
         public bool UseDefaultLookAndFeel { get; set; } = true;
     }
 }
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum BorderStyles { Default, NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003 }
+    public enum BorderStyles { Default, NoBorder }
     public enum PaintStyles { Default, Light }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
+    public enum PictureSizeMode { Clip, Zoom }
 }
 
 namespace DevExpress.XtraEditors
@@ -159,10 +141,10 @@ namespace DevExpress.XtraEditors
     using DevExpress.Utils.Svg;
     using DevExpress.XtraEditors.Controls;
 
-    public enum FormBorderEffect { Default, None, Shadow, Glow }
-    public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
-    public enum SvgImageSizeMode { Clip, Stretch, Zoom, Squeeze }
-    public enum LabelAutoSizeMode { Default, None, Horizontal, Vertical }
+    public enum FormBorderEffect { Default }
+    public enum ImageLocation { MiddleCenter }
+    public enum SvgImageSizeMode { Squeeze }
+    public enum LabelAutoSizeMode { Default, None }
 
     public static class WindowsFormsSettings
     {
@@ -234,21 +216,14 @@ namespace DevExpress.XtraEditors
 
     public class SimpleButtonImageOptions
     {
-        private readonly Action changed;
-        private SvgImage svgImage;
-        private Size svgImageSize = new Size(32, 32);
-
-        public SimpleButtonImageOptions(Action changed) { this.changed = changed; }
-
         public ImageLocation Location { get; set; }
-        public SvgImage SvgImage { get => svgImage; set { svgImage = value; changed(); } }
+        public SvgImage SvgImage { get; set; }
         public SvgImageColorizationMode SvgImageColorizationMode { get; set; }
-        public Size SvgImageSize { get => svgImageSize; set { svgImageSize = value; changed(); } }
+        public Size SvgImageSize { get; set; }
     }
 
     /// <summary>
-    /// A flat button: its appearances give the normal, hovered and pressed colours, and its
-    /// SvgImage, when set, is its picture.
+    /// A flat button: its appearances give the normal, hovered and pressed colours.
     /// </summary>
     public class SimpleButton : Button
     {
@@ -269,11 +244,7 @@ namespace DevExpress.XtraEditors
             AppearanceHovered = new AppearanceObject(a => { if (!a.BackColor.IsEmpty) FlatAppearance.MouseOverBackColor = a.BackColor; });
             AppearancePressed = new AppearanceObject(a => { if (!a.BackColor.IsEmpty) FlatAppearance.MouseDownBackColor = a.BackColor; });
             AppearanceDisabled = new AppearanceObject();
-            ImageOptions = new SimpleButtonImageOptions(() =>
-            {
-                Image = ImageOptions.SvgImage?.Render(ImageOptions.SvgImageSize);
-                ImageAlign = ContentAlignment.MiddleCenter;
-            });
+            ImageOptions = new SimpleButtonImageOptions();
         }
 
         public AppearanceObject Appearance { get; }
@@ -316,8 +287,7 @@ namespace DevExpress.XtraEditors
             Appearance = new AppearanceObject(a =>
             {
                 a.ApplyTo(owner);
-                owner.TextAlign = a.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center
-                    : a.TextOptions.HAlignment == HorzAlignment.Far ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+                owner.TextAlign = a.TextOptions.HAlignment == HorzAlignment.Center ? HorizontalAlignment.Center : HorizontalAlignment.Left;
             });
         }
 
@@ -399,8 +369,7 @@ namespace DevExpress.XtraEditors
             set
             {
                 sizeMode = value;
-                owner.SizeMode = value == PictureSizeMode.Zoom || value == PictureSizeMode.Squeeze ? PictureBoxSizeMode.Zoom
-                    : value == PictureSizeMode.Clip ? PictureBoxSizeMode.Normal : PictureBoxSizeMode.StretchImage;
+                owner.SizeMode = value == PictureSizeMode.Zoom ? PictureBoxSizeMode.Zoom : PictureBoxSizeMode.Normal;
             }
         }
 
@@ -418,29 +387,16 @@ namespace DevExpress.XtraEditors
         public RepositoryItemPictureEdit Properties { get; }
     }
 
-    /// <summary>
-    /// Draws its SvgImage, when one is set, in its bounds.
-    /// </summary>
     public class SvgImageBox : Control, ISupportInitialize
     {
-        private SvgImage svgImage;
-
         public SvgImageBox()
         {
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer, true);
         }
 
-        public SvgImage SvgImage { get => svgImage; set { svgImage = value; Invalidate(); } }
+        public SvgImage SvgImage { get; set; }
         public SvgImageSizeMode SizeMode { get; set; }
         public SvgImageColorizationMode SvgImageColorizationMode { get; set; }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            if (svgImage != null)
-                using (var image = svgImage.Render(ClientSize))
-                    e.Graphics.DrawImage(image, ClientRectangle);
-        }
 
         public void BeginInit() { }
         public void EndInit() { }

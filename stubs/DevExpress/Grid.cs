@@ -16,7 +16,7 @@ using DevExpress.XtraGrid.Views.Grid;
 
 namespace DevExpress.Data
 {
-    public enum ColumnSortOrder { None, Ascending, Descending }
+    public enum ColumnSortOrder { None, Ascending }
 }
 
 namespace DevExpress.XtraGrid
@@ -140,8 +140,8 @@ namespace DevExpress.XtraGrid.Columns
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ScrollVisibility { Auto, Always, Never }
-    public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+    public enum ScrollVisibility { Never }
+    public enum ShowFilterPanelMode { Never }
 
     public abstract class BaseView : Component, ISupportInitialize
     {
@@ -188,7 +188,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     using DevExpress.Data;
     using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
-    public enum DrawFocusRectStyle { None, RowFocus, CellFocus, RowFullFocus }
+    public enum DrawFocusRectStyle { CellFocus }
 
     public class GridViewAppearances
     {
@@ -324,9 +324,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 Func<object, string> key = item => Convert.ToString(sort.Column.GetValue(item));
                 var comparer = StringComparer.CurrentCultureIgnoreCase;
-                sorted = sorted == null
-                    ? (sort.SortOrder == ColumnSortOrder.Ascending ? items.OrderBy(key, comparer) : items.OrderByDescending(key, comparer))
-                    : (sort.SortOrder == ColumnSortOrder.Ascending ? sorted.ThenBy(key, comparer) : sorted.ThenByDescending(key, comparer));
+                sorted = sorted == null ? items.OrderBy(key, comparer) : sorted.ThenBy(key, comparer);
             }
             rows = (sorted ?? items).ToList();
             selected.RemoveWhere(handle => handle >= rows.Count);

@@ -163,7 +163,6 @@ namespace Resto.Front.Api.Data.Screens
 {
     public interface IScreen
     {
-        string Name { get; }
     }
 }
 
@@ -171,8 +170,6 @@ namespace Resto.Front.Api.Data.View
 {
     public enum ButtonWidth
     {
-        Narrow,
-        Normal,
         Wide
     }
 

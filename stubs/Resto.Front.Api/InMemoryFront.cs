@@ -70,7 +70,6 @@ namespace Resto.Front.Api.InMemory
 
     internal sealed class Screen : IScreen
     {
-        public string Name { get; set; }
     }
 
     internal sealed class Unsubscriber : IDisposable
@@ -133,7 +132,7 @@ namespace Resto.Front.Api.InMemory
         public void ChangeScreen(string name)
         {
             Print("screen: " + name);
-            screenChanged.OnNext(new Screen { Name = name });
+            screenChanged.OnNext(new Screen());
         }
 
         /// <summary>

@@ -46,12 +46,10 @@ namespace ZKtekoAPI
         private readonly FingerprintDevice device;
         private readonly TemplateDatabase database = new TemplateDatabase();
         private readonly Dictionary<int, Guid> owners = new Dictionary<int, Guid>();
-        private readonly Dictionary<int, string> names = new Dictionary<int, string>();
         private readonly List<byte[]> registerTouches = new List<byte[]>();
         private bool running = true;
         private int nextId = 1;
         private bool registering;
-        private string registerName;
         private Guid registerUser;
 
         /// <summary>
@@ -105,8 +103,8 @@ namespace ZKtekoAPI
             {
                 if (!registering)
                 {
-                    if (database.Identify(template, out int id, out int score))
-                        return new FingeArgs { Bmp = image, UserID = owners[id], UserText = $"{names[id]} ({score})" };
+                    if (database.Identify(template, out int id))
+                        return new FingeArgs { Bmp = image, UserID = owners[id] };
                     return new FingeArgs { Bmp = image, UserID = Guid.Empty, UserText = Text("Отпечаток не найден", "Fingerprint not found") };
                 }
 
@@ -125,18 +123,17 @@ namespace ZKtekoAPI
 
                 byte[] merged = TemplateDatabase.Merge(registerTouches);
                 Guid user = registerUser;
-                Add(registerName, merged, user);
+                Add(merged, user);
                 Stopregister();
                 return new FingeArgs { Bmp = image, UserID = user, Hash = Convert.ToBase64String(merged), UserText = Text("Отпечаток зарегистрирован", "Fingerprint enrolled") };
             }
         }
 
-        private void Add(string name, byte[] template, Guid userId)
+        private void Add(byte[] template, Guid userId)
         {
             int id = nextId++;
             database.Add(id, template);
             owners[id] = userId;
-            names[id] = name;
         }
 
         /// <summary>
@@ -147,7 +144,6 @@ namespace ZKtekoAPI
             lock (sync)
             {
                 registering = true;
-                registerName = name;
                 registerUser = userId;
                 registerTouches.Clear();
             }
@@ -169,7 +165,7 @@ namespace ZKtekoAPI
         {
             byte[] template = Convert.FromBase64String(hash);
             lock (sync)
-                Add(name, template, userId);
+                Add(template, userId);
         }
 
         /// <summary>
@@ -183,7 +179,6 @@ namespace ZKtekoAPI
                 {
                     database.Delete(id);
                     owners.Remove(id);
-                    names.Remove(id);
                 }
             }
         }

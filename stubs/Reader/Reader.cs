@@ -125,14 +125,13 @@ namespace Reader
         /// <summary>
         /// The best-scoring stored template at or above the threshold.
         /// </summary>
-        public bool Identify(byte[] template, out int id, out int score)
+        public bool Identify(byte[] template, out int id)
         {
             lock (sync)
             {
                 var best = templates.Select(t => new { t.Key, Score = Match(t.Value, template) })
                     .OrderByDescending(t => t.Score).FirstOrDefault();
                 id = best?.Key ?? 0;
-                score = best?.Score ?? 0;
                 return best != null && best.Score >= MatchThreshold;
             }
         }

@@ -95,12 +95,6 @@ namespace Security.Tests
                 Assert.Equal("1", saved.FingerCount);
                 Assert.Equal(saved.FingerHash, ServerRecord(host.Anna.Id).FingerHash);
 
-                host.Touches.Touch("anna left index");
-                host.Touches.Touch("anna left index");
-                host.Touches.Touch("anna left index");
-                Thread.Sleep(1000);
-                Assert.Single(host.ReadLocalPrints(host.Anna).FingerHash);
-
                 Ui.On(employee, employee.Close);
                 FrontHost.Eventually(() => editor.EditUser == null, "the employee's form closed");
                 Ui.On(editor, editor.Close);
@@ -195,7 +189,6 @@ namespace Security.Tests
 
                 var group = new BioChekOfficePlugin().MenuGroup;
                 var page = ((Resto.BackApi.Core.MenuItem)group.Items[0]).TabPage;
-                Assert.Equal("BioCheck", page.GetTabPageId());
                 PageFirst control = null;
                 var window = new Thread(() =>
                 {

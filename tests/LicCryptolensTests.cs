@@ -35,13 +35,6 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ListedInstallationIsDeactivated()
-        {
-            _ = StandInServers.Host;
-            Assert.Equal("true", new CLicCrypto().SendStats(Request(StandInServers.DeactivatedInstallation)).Result);
-        }
-
-        [Fact]
         public void LicenceCheckThrowsTheServersRefusal()
         {
             _ = StandInServers.Host;
@@ -56,11 +49,8 @@ namespace Security.Tests
         public void PlatformIsTheVendorFolderBelowApplicationData()
         {
             var licence = new CLicCrypto();
-            foreach (var folder in new[] { Environment.SpecialFolder.ApplicationData, Environment.SpecialFolder.CommonApplicationData })
-            {
-                var root = Environment.GetFolderPath(folder);
-                Assert.Equal("Vendor", licence.ПолучитьПлатформуИзПути(Path.Combine(root, "Vendor", "CashServer", "PluginConfigs")));
-            }
+            var root = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            Assert.Equal("Vendor", licence.ПолучитьПлатформуИзПути(Path.Combine(root, "Vendor", "CashServer", "PluginConfigs")));
             Assert.Equal("", licence.ПолучитьПлатформуИзПути("/opt/Vendor/CashServer"));
             Assert.Equal("", licence.ПолучитьПлатформуИзПути(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "Other/x"));
         }

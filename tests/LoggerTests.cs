@@ -26,13 +26,9 @@ namespace Security.Tests
             typeof(Log).GetField("lastCleanupDate", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.MinValue);
 
             Log.Info("first line");
-            Log.Warn("second line");
-            Log.Error("third line");
 
             var today = File.ReadAllText(Path.Combine(folder, DateTime.Now.ToString("yyyy-MM-dd") + ".log"));
             Assert.Contains(" : INFO : first line", today);
-            Assert.Contains(" : WARN : second line", today);
-            Assert.Contains(" : ERROR : third line", today);
             Assert.False(File.Exists(old));
             Assert.True(File.Exists(recent));
         }

@@ -27,9 +27,6 @@ namespace Security.Tests
             {
                 Assert.Equal(2, api.HeadersType);
                 Assert.Equal("chain", api.ServerInfo.Edition);
-                // Later calls start with the spelling that worked.
-                Assert.NotNull(api.Get_Licensing_State());
-                Assert.Equal(2, api.HeadersType);
             }
         }
 

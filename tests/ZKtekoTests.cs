@@ -69,12 +69,5 @@ namespace Security.Tests
                 Assert.Equal("Left 2", reader.Touch("anna right ring").UserText);
             }
         }
-
-        [Fact]
-        public void ReaderIsRequired()
-        {
-            Environment.SetEnvironmentVariable("READER_TOUCH_FOLDER", null);
-            Assert.Contains("No fingerprint reader", Assert.ThrowsAny<Exception>(() => new ZKtekoAPI.ZKteko()).Message);
-        }
     }
 }

@@ -86,6 +86,11 @@ namespace Security.Tests
                 host.WaitNotified("Fingerprint found, but blocked for role Cook*");
                 Assert.False(host.Notified("was found"));
                 Assert.Equal(host.Mila, host.Front.CurrentUser);
+
+                // A filter never set, as a settings file may hold it, blocks no one.
+                Config.Instance.FastOpenRoleFilter = null;
+                host.Touches.Touch("anna right index");
+                host.WaitNotified("A fingerprint Regular was found " + host.Anna.Name);
             }
         }
 

@@ -384,8 +384,9 @@ namespace BioCheckNS {
                     IReadOnlyList<IRole> userRoles = operations.GetUserRoles(user);
 
                     if (userRoles != null) {
-                        // If any of the user's roles is in the filter, the scan is refused.
-                        bool hasBlockedRole = userRoles.Any(r => Config.Instance.FastOpenRoleFilter.Contains(r.Id));
+                        // If any of the user's roles is in the filter, the scan is refused; a filter
+                        // never set blocks no one.
+                        bool hasBlockedRole = userRoles.Any(r => Config.Instance.FastOpenRoleFilter?.Contains(r.Id) == true);
 
                         if (hasBlockedRole) {
                             // The message names the user's first role, which need not be the
@@ -427,11 +428,11 @@ namespace BioCheckNS {
                             }
                             else if (operations.GetHostRestaurant().UsePersonalRoles) {
                                 // A role whose name contains "*" is preferred; otherwise the first
-                                // role is used.
-                                IRole role = userRoles.FirstOrDefault(r => r.Name.Contains("*")) ?? userRoles.FirstOrDefault();
+                                // role is used, and with no roles the session opens without one.
+                                IRole role = userRoles?.FirstOrDefault(r => r.Name.Contains("*")) ?? userRoles?.FirstOrDefault();
                                 operations.OpenPersonalSession(operations.GetCredentials(), role, user);
                                 userFastLogin.DateTime = System.DateTime.Now;
-                                Plugin.Log_Mess_Info($"Смена {user.Name} ОТКРЫТА {role.Name}\nДля входа повторно приложите палец", $"Session {user.Name} OPEN {role.Name}\n To log in, re-attach your finger");
+                                Plugin.Log_Mess_Info($"Смена {user.Name} ОТКРЫТА {role?.Name}\nДля входа повторно приложите палец", $"Session {user.Name} OPEN {role?.Name}\n To log in, re-attach your finger");
                                 return;
                             }
                             else {
@@ -536,7 +537,9 @@ namespace BioCheckNS {
                     ready = true;
                     Config.Instance.Save();
 
+                    FingersCL.LoadLocalFingers();
                     FingersCL.ThreadSync.Start();
+                    КонтрольЛичныхСмен.Запустить();
                 }
                 catch (Exception e) {
                     Plugin.Log_Mess_Error("Настройка не завершена:" + e.Message, "Setup is not completed:" + e.Message);

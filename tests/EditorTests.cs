@@ -159,6 +159,9 @@ namespace Security.Tests
                 Assert.Equal(mila, MainDataCL.MainData.Single(u => u.UserID == host.Mila.Id).FingerHash.Single());
                 host.Touches.Touch("mila finger");
                 host.WaitNotified("A fingerprint Regular was found " + host.Mila.Name);
+                // The server's new print reaches the reader too.
+                host.Touches.Touch("anna other finger");
+                host.WaitNotified("A fingerprint Regular was found " + host.Anna.Name);
 
                 // An empty reply changes nothing.
                 var empty = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-data.xml"));
@@ -173,6 +176,16 @@ namespace Security.Tests
                     Assert.Equal(before, JsonConvert.SerializeObject(MainDataCL.MainData));
                     Assert.Equal(newer, host.ReadLocalPrints(host.Anna).Modified);
                 }
+
+                // A newer record with no prints, saved by another terminal's deletion, clears the
+                // prints here too.
+                SaveOnServer(new UserFingers { UserID = host.Anna.Id, Username = host.Anna.Name, FingerHash = new List<string>(), FingerCount = "No", NewsID = annaFile.NewsID, Modified = newer.AddDays(1) });
+                MainDataCL.TelveLor = Server();
+                FingersCL.SyncFingers();
+                Assert.False(File.Exists(host.LocalFile(host.Anna)));
+                Assert.Empty(MainDataCL.MainData.Single(u => u.UserID == host.Anna.Id).FingerHash);
+                host.Touches.Touch("anna finger");
+                host.WaitNotified("Fingerprint not found");
             }
         }
 

@@ -293,12 +293,12 @@ namespace BioCheckNS.Конфиг_Плагина_и_Название
                             }
 
                             UserFingers candidate = JsonConvert.DeserializeObject<UserFingers>(item.TextPlain);
-                            // Records without a UserID or with no prints are dropped here, so
-                            // deletions saved with an empty list are never merged back.
+                            // Records without a UserID are dropped here. A deletion, saved with an
+                            // empty list, goes on to the terminal's merge; the office drops it.
                             if (candidate != null &&
                                 candidate.UserID != Guid.Empty &&
                                 candidate.FingerHash != null &&
-                                candidate.FingerHash.Count > 0)
+                                (candidate.FingerHash.Count > 0 || !office))
                             {
                                 parsedBag.Add(candidate);
                             }
@@ -351,6 +351,19 @@ namespace BioCheckNS.Конфиг_Плагина_и_Название
                                 string DirPath = PluginContext.Integration.GetConfigsDirectoryPath() + @"\Fingers";
                                 string LocalFilePath = Path.Combine(DirPath, UserFinger.UserID.ToString() + ".json");
 
+                                // A newer record with no prints is a deletion made on another
+                                // terminal: the prints leave the reader, the file and MainData here.
+                                if (item.FingerHash.Count == 0 && UserFinger.Modified < item.Modified)
+                                {
+                                    MainDataCL.ZKteko.DelFinger(UserFinger.UserID);
+                                    lock (Locker)
+                                    {
+                                        File.Delete(LocalFilePath);
+                                    }
+                                    MainDataCL.MainData[MainDataCL.MainData.IndexOf(UserFinger)] = item;
+                                    continue;
+                                }
+
                                 // Дополняем FingerHash из базы
                                 List<string> MainFingers = item.FingerHash == null
                                     ? new List<string>()
@@ -387,9 +400,14 @@ namespace BioCheckNS.Конфиг_Плагина_и_Название
                                         // Из базы braratro свежее - сохраняем локально
                                         Plugin.Log_Info($"Отпечаток в базе новее локального, обновляю локальную запись для {UserFinger.Username}");
                                         // Server is newer: saves the merged record to the file
-                                        // without changing Modified, then replaces the MainData
-                                        // entry at the same position so list order is kept.
+                                        // without changing Modified, puts the server's new prints
+                                        // into the reader, then replaces the MainData entry at the
+                                        // same position so list order is kept.
                                         SaveFinger(item, SaveSelect.file);
+                                        foreach (string fp in item.FingerHash.Except(UserFinger.FingerHash ?? new List<string>()))
+                                        {
+                                            MainDataCL.ZKteko.AddFingerToDB(item.Username, fp, item.UserID);
+                                        }
 
                                         // обновление записи через индекс
                                         int idx = MainDataCL.MainData.IndexOf(UserFinger);
@@ -454,9 +472,9 @@ namespace BioCheckNS.Конфиг_Плагина_и_Название
                                 if (item.FingerCount != "Нет" && item.FingerHash != null && item.FingerHash.Count > 0)
                                 {
                                     MainDataCL.MainData.Add(item);
-                                    // A server-only save: no local file is written for this user
-                                    // here.
-                                    SaveFinger(item, SaveSelect.braratro);
+                                    // Saved to the file as well, so the prints load from it at the
+                                    // next start.
+                                    SaveFinger(item, SaveSelect.both);
 
                                     foreach (string FingerHash in item.FingerHash)
                                     {

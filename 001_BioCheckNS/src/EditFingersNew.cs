@@ -26,6 +26,10 @@ namespace BioCheckNS
         /// 0.45 stop threshold after about 37 ticks.
         /// </summary>
         private const double InertiaDecay = 0.9;
+        /// <summary>
+        /// Milliseconds a finger may rest after its last move and still fling on release.
+        /// </summary>
+        private const int FlingReleaseWindow = 100;
         public EditUserNew EditUser;
         private readonly IViewManager vmL;
         private readonly CompactFormLayout compactLayout;
@@ -314,8 +318,10 @@ namespace BioCheckNS
             if (touchMoved)
             {
                 RestoreSelectedRowAppearance();
-                // Slow releases are treated as a plain drag with no fling.
-                if (Math.Abs(inertiaVelocity) >= 0.8)
+                // Slow releases, and releases after the finger came to rest, are treated as a
+                // plain drag with no fling.
+                double restMilliseconds = (Stopwatch.GetTimestamp() - lastTouchTimestamp) * 1000.0 / Stopwatch.Frequency;
+                if (Math.Abs(inertiaVelocity) >= 0.8 && restMilliseconds < FlingReleaseWindow)
                 {
                     scrollTimer.Start();
                 }

@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using System.Reactive.Linq;
 using System.Threading;
 using ZKtekoAPI;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors;

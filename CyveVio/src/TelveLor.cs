@@ -11,13 +11,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
-using DecompressionMethods = System.Net.DecompressionMethods;
-using HttpClient = System.Net.Http.HttpClient;
-using HttpClientHandler = System.Net.Http.HttpClientHandler;
-using HttpRequestMessage = System.Net.Http.HttpRequestMessage;
-using StringContent = System.Net.Http.StringContent;
-using XmlWriter = System.Xml.XmlWriter;
-using XmlWriterSettings = System.Xml.XmlWriterSettings;
 using System.Threading;
 using System.Collections.Concurrent;
 

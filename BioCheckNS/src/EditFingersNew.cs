@@ -46,10 +46,10 @@ namespace BioCheckNS
         private Point touchStartPoint;
         private Point lastTouchPoint;
         /// <summary>
-        /// Int32.MinValue marks "no row selected" and is also written to FocusedRowHandle to clear
+        /// GridControl.InvalidRowHandle marks "no row selected" and is also written to FocusedRowHandle to clear
         /// focus.
         /// </summary>
-        private int selectedRowHandle = Int32.MinValue;
+        private int selectedRowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
         private int touchStartTopPixel;
         private long lastTouchTimestamp;
         private double inertiaVelocity;
@@ -236,9 +236,9 @@ namespace BioCheckNS
         private void ClearSelectedUser()
         {
             selectedUser = null;
-            selectedRowHandle = Int32.MinValue;
+            selectedRowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
             gridView1.ClearSelection();
-            gridView1.FocusedRowHandle = Int32.MinValue;
+            gridView1.FocusedRowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
             SetCreateFingerState(false, false);
         }
 
@@ -376,7 +376,7 @@ namespace BioCheckNS
             gridView1.ClearSelection();
             if (selectedUser == null || selectedRowHandle < 0)
             {
-                gridView1.FocusedRowHandle = Int32.MinValue;
+                gridView1.FocusedRowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
                 return;
             }
 

@@ -540,12 +540,10 @@ namespace CyveVio
         public List<SalesDocumentListRecord> Реализация(DateTime From, DateTime To)
         {
             var uri = new Uri(ServerURI, "/resto/services/document?methodName=getIncomingDocumentsRecordsByDepartments");
-            var braratro_ot = Конвертеры.braratroFormat(From);
-            var braratro_do = Конвертеры.braratroFormat(To);
             var args = new InvoiceGetArgs()
             {
-                DateOne = braratro_ot,
-                DateTwo = braratro_do,
+                DateOne = Конвертеры.braratroFormat(From),
+                DateTwo = Конвертеры.braratroFormat(To),
                 InvoiceType = InvoiceType.SALES_DOCUMENT
             };
             return Post<ReturnValueSALESDATA, List<SalesDocumentListRecord>>(
@@ -557,13 +555,10 @@ namespace CyveVio
         public List<OutgoingDocumentListRecord> Накладные(DateTime From, DateTime To, InvoiceType InvoiceType)
         {
             var uri = new Uri(ServerURI, "/resto/services/document?methodName=getIncomingDocumentsRecordsByDepartments");
-            var braratro_ot = Конвертеры.braratroFormat(From);
-            var braratro_do = Конвертеры.braratroFormat(To);
-
             var args = new InvoiceGetArgs()
             {
-                DateOne = braratro_ot,
-                DateTwo = braratro_do,
+                DateOne = Конвертеры.braratroFormat(From),
+                DateTwo = Конвертеры.braratroFormat(To),
                 InvoiceType = InvoiceType
             };
             return Post<ReturnValueINVOICEDATA, List<OutgoingDocumentListRecord>>(
@@ -574,14 +569,12 @@ namespace CyveVio
         public List<ItemStoreRep> Отчёт_о_Закупках(DateTime From, DateTime To, List<Guid> Suppliers)
         {
             var uri = new Uri(ServerURI, "/resto/services/purchasingReport?methodName=buildReport");
-            var braratro_ot = Конвертеры.braratroStart(From);
-            // The end date is moved to the start of the next day, so To is included as a whole
-            // day: 1 to 31 March becomes 1 March 00:00 to 1 April 00:00.
-            var braratro_do = Конвертеры.braratroStart(To.AddDays(1));
             var args = new ArgsStoreReport()
             {
-                DateFrom = braratro_ot,
-                DateTo = braratro_do,
+                DateFrom = Конвертеры.braratroStart(From),
+                // The end date is moved to the start of the next day, so To is included as a whole
+                // day: 1 to 31 March becomes 1 March 00:00 to 1 April 00:00.
+                DateTo = Конвертеры.braratroStart(To.AddDays(1)),
                 Suppliers = Suppliers
             };
             return Post<ReturnValueStoreReport, List<ItemStoreRep>>(
@@ -647,10 +640,9 @@ namespace CyveVio
             var uri = new Uri(ServerURI, "/resto/services/store?methodName=getCostPricesByDateForPairs");
             // Cost prices are always requested for the current moment; an empty Products list
             // sends an empty key list.
-            var braratro_ot = Конвертеры.braratroFormat(DateTime.Now);
             var args = new СебестоимостьArgs()
             {
-                Date = braratro_ot,
+                Date = Конвертеры.braratroFormat(DateTime.Now),
                 WithEstimatedPurchasePrices = false,
                 Keys = new СебестоимостьKeys
                 {
@@ -701,12 +693,10 @@ namespace CyveVio
         public List<FoodcostReturnValueV> Отчёт_Изменения_Себестоимости(DateTime From, DateTime To, Guid Department)
         {
             var uri = new Uri(ServerURI, "/resto/services/store?methodName=getCostPricesByDepartments");
-            var braratro_ot = Конвертеры.braratroFormat(From);
-            var braratro_do = Конвертеры.braratroFormat(To);
             var args = new FoodcostArgs()
             {
-                DateOne = braratro_ot,
-                DateTwo = braratro_do,
+                DateOne = Конвертеры.braratroFormat(From),
+                DateTwo = Конвертеры.braratroFormat(To),
                 WithEstimatedPurchasePrices = true,
                 Departments = new FoodcostArgsDepartments
                 {
@@ -773,7 +763,7 @@ namespace CyveVio
             // When no date is given the current local time is used, and the same value fills the
             // date, creation date and secondary date.
             TransactionDatime = TransactionDatime ?? DateTime.Now;
-            var Data = Конвертеры.braratroFormat(TransactionDatime.Value);
+            var date = Конвертеры.braratroFormat(TransactionDatime.Value);
             var args = new RegisterRecords()
             {
                 Account = to,
@@ -785,9 +775,9 @@ namespace CyveVio
                         Account = From,
                         Comment = Comment,
                         Conception = Conception,
-                        Date = Data,
-                        DateCreated = Data,
-                        DateSecondary = Data,
+                        Date = date,
+                        DateCreated = date,
+                        DateSecondary = date,
                         Department = new RecordsDepartment
                         {
                             Cls = "Department",
@@ -838,8 +828,7 @@ namespace CyveVio
         {
             // Deletion is done by saving the announcement with this date and empty text; the
             // server is expected to treat it as deleted.
-            var Msg = new DateTime(1901, 1, 1);
-            SaveOrUpdateAnnouncements(Msg, "", ID);
+            SaveOrUpdateAnnouncements(new DateTime(1901, 1, 1), "", ID);
         }
         public void SaveOrUpdateAnnouncements(DateTime Date, string Data, Guid ID)
         {

@@ -31,7 +31,7 @@ namespace BioCheckNS
         /// </summary>
         private const int FlingReleaseWindow = 100;
         public EditUserNew EditUser;
-        private readonly IViewManager vmL;
+        private readonly IViewManager viewManager;
         private readonly CompactFormLayout compactLayout;
         private readonly Timer attentionTimer;
         private readonly Timer scrollTimer;
@@ -87,7 +87,7 @@ namespace BioCheckNS
             scrollUpButton.Location = new Point(gridControl1.ClientSize.Width - scrollUpButton.Width, gridView1.ColumnPanelRowHeight);
             scrollDownButton.Parent = gridControl1;
             scrollDownButton.Location = new Point(gridControl1.ClientSize.Width - scrollDownButton.Width, gridControl1.ClientSize.Height - scrollDownButton.Height);
-            vmL = vm;
+            viewManager = vm;
             inactiveFingerIcon = CreateFinger.ImageOptions.SvgImage;
             // The active icon is read directly from the form's resources and may be null, in which
             // case SetCreateFingerState falls back to the inactive icon.
@@ -623,7 +623,7 @@ namespace BioCheckNS
 
             attentionTimer.Stop();
             CreateFinger.ImageOptions.SvgImageSize = FingerIconSize(64);
-            using (var editUserForm = new EditUserNew(selectedUser, vmL, Config.Instance.MaxFingerprintsPerEmployee))
+            using (var editUserForm = new EditUserNew(selectedUser, viewManager, Config.Instance.MaxFingerprintsPerEmployee))
             {
                 CompactFormLayout.PositionOnOwnerScreen(editUserForm, this);
                 // Reading Handle forces the window handle to be created before the dialog becomes
@@ -669,7 +669,7 @@ namespace BioCheckNS
 
         private void searchButton_Click(object sender, EventArgs e)
         {
-            string searchValue = BraratroWindowHost.ShowBraratroDialog(this, () => vmL.ShowKeyboard(Конфиг_Плагина_и_Название.Transl.Get("Поиск по имени, табельному номеру или должности", "Search by name, service number, or position"), "", true, int.MaxValue, false, false, null, null));
+            string searchValue = BraratroWindowHost.ShowBraratroDialog(this, () => viewManager.ShowKeyboard(Конфиг_Плагина_и_Название.Transl.Get("Поиск по имени, табельному номеру или должности", "Search by name, service number, or position"), "", true, int.MaxValue, false, false, null, null));
             // The keyboard dialog is modal, so the form may have been closed meanwhile; blank
             // input leaves the current list unchanged.
             if (IsDisposed || Disposing || DialogResult != DialogResult.None || string.IsNullOrWhiteSpace(searchValue))

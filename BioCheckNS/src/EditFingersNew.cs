@@ -46,8 +46,8 @@ namespace BioCheckNS
         private Point touchStartPoint;
         private Point lastTouchPoint;
         /// <summary>
-        /// GridControl.InvalidRowHandle marks "no row selected" and is also written to FocusedRowHandle to clear
-        /// focus.
+        /// GridControl.InvalidRowHandle marks "no row selected" and is also written to
+        /// FocusedRowHandle to clear focus.
         /// </summary>
         private int selectedRowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle;
         private int touchStartTopPixel;
